@@ -174,8 +174,9 @@ internal class CBucklingFactor
             S4 = PS / 1.5;
             if (S3 > S4) S1 = Sa / S4;
             else S1 = Sa / S3;
+
+            if (S1 < 1) S1 = 1;
         }
-        if (S1 < 1) S1 = 1;
 
         Skr = PS;
         return S1;

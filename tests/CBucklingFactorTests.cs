@@ -85,14 +85,14 @@ public class CBucklingFactorTests
         Assert.Equal(191.687464, b.BucklingStress(), 1e-5);
     }
 
-    // 1000 回で収束しないとき: プレート形は 0、円筒は 1 に切り上げ
+    // 1000 回で収束しないとき: 0
     [Theory]
-    [InlineData(false, 300, 0)]
-    [InlineData(true, 0, 1)]
-    public void NonConvergence(bool pipe, double L, double expected)
+    [InlineData(false, 300)]
+    [InlineData(true, 0)]
+    public void NonConvergence(bool pipe, double L)
     {
         var b = Member(L);
-        Assert.Equal(expected, Calc(b, pipe));
+        Assert.Equal(0, Calc(b, pipe));
         Assert.Equal(1000, b.NumConvergence());
     }
 }
