@@ -26,41 +26,41 @@ internal class CBucklingFactor
     // プロパティ
     public double E
     {
-        get { return iy; }
-        set { iy = value; }  // ヤング率
+        get { return _e; }
+        set { _e = value; }  // ヤング率
     }
     public double m
     {
-        get { return iz; }
-        set { iz = value; }  // ポアソン比
+        get { return _m; }
+        set { _m = value; }  // ポアソン比
     }
     public double Se
     {
-        get { return ja; }
-        set { ja = value; }
+        get { return _se; }
+        set { _se = value; }
     }
     public double Sta
     {
-        get { return jb; }
-        set { jb = value; }
+        get { return _sta; }
+        set { _sta = value; }
     }
     public double right
     {
-        get { return jc; }
-        set { jc = value; }
+        get { return _right; }
+        set { _right = value; }
     }
     public double left
     {
-        get { return jd; }
-        set { jd = value; }
+        get { return _left; }
+        set { _left = value; }
     }
 
-    private double iy;
-    private double iz;
-    private double ja;
-    private double jb;
-    private double jc;
-    private double jd;
+    private double _e;
+    private double _m;
+    private double _se;
+    private double _sta;
+    private double _right;
+    private double _left;
 
     // プレート形円筒の Sub 関数
     private double NotPipeSub(double X)
