@@ -74,13 +74,13 @@ internal class CBucklingFactor
     private double PipeSub(double X)
     {
         double ZPIPE;
-        double SX = Math.Cos(X);
-        double CX = Math.Sin(X);
+        double CX = Math.Cos(X);
+        double SX = Math.Sin(X);
         double XHAN;
         double C1 = SX * CX;
-        double C2 = CX * CX;
+        double C2 = SX * SX;
         double G1, B3, G2, B4;
-        double STD = (R + t) * (SX + 1);
+        double STD = (R + t) * (CX + 1);
         double K12 = t + R + R;
         double YR2 = t / R;
         double G3;
@@ -92,17 +92,17 @@ internal class CBucklingFactor
             B4 = XHAN * B3;
             double B8 = B3 * B3;
             G2 = 0.5 * Math.PI - Math.Atan(XHAN / B3);
-            G1 = (K3 * CX * C2 - B3 * B8) / (K2 * (X - C1) - (G2 - B4)) * M1;
+            G1 = (K3 * SX * C2 - B3 * B8) / (K2 * (X - C1) - (G2 - B4)) * M1;
             PS = G1 * Se / (G1 + SE / R);
             G3 = Math.PI * E / PS / K0 * ((K0 + 1) * (X - (1 + M1 * C2) * C1) - (G2 - (1 + M1 * B8) * B4) +
-                    4 * G1 * (K3 * (X * SX - (1 - C2 / 3) * CX) - (G2 * XHAN - (1 - B8 / 3) * B3))) - L2;
+                    4 * G1 * (K3 * (X * CX - (1 - C2 / 3) * SX) - (G2 * XHAN - (1 - B8 / 3) * B3))) - L2;
         }
         else
         {
-            G1 = K3 * CX * C2 / (K2 * (X - C1) - Math.PI) * M1;
+            G1 = K3 * SX * C2 / (K2 * (X - C1) - Math.PI) * M1;
             PS = G1 * Se / (G1 + SE / R);
             G3 = Math.PI * E / PS / K0 * ((K0 + 1) * (X - (1 + M1 * C2) * C1) - Math.PI +
-                    4 * G1 * (K3 * (X * SX - (1 - C2 / 3) * CX) - Math.PI * K1 * SX)) - L2;
+                    4 * G1 * (K3 * (X * CX - (1 - C2 / 3) * SX) - Math.PI * K1 * CX)) - L2;
         }
 
         return G3;
