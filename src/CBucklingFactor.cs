@@ -66,7 +66,7 @@ internal class CBucklingFactor
     private double NotPipeSub(double X)
     {
         double zeta = 2.317 * (0.05 + L / 500) * X / (Se - X);
-        return 9.869604401089358 * E / X * (1 - (1 - (0.25 - 0.005 * zeta) * zeta) * zeta) - L * L;
+        return Math.PI * Math.PI * E / X * (1 - (1 - (0.25 - 0.005 * zeta) * zeta) * zeta) - L * L;
     }
 
     // 円筒の Sub 関数（曲率有り）
@@ -130,10 +130,9 @@ internal class CBucklingFactor
         const double EPS2 = 1.0E-09;
         double PS5;
 
-        double PI = 3.141592653589793;
         Sa = Math.Min(Sta / 1.8, Se / 1.5);
         Sa = Sa / 1.15;
-        Si = PI / L;
+        Si = Math.PI / L;
         Si = Si * Si * E;
         SE = R / 2.0 * Math.Sqrt(1.0 + K1 * K1) * (0.05 + L / 500);
         L2 = L * L;
@@ -191,14 +190,13 @@ internal class CBucklingFactor
         const double EPS1 = 1.0E-05;
         const double EPS2 = 1.0E-10;
         double WS, WI2;
-        double PI = 3.141592653589793;
 
         Sa = Math.Min(Sta / 1.8, Se / 1.5);
         Sa = Sa / 1.15;
-        Si = PI / L;
+        Si = Math.PI / L;
         Si = Si * Si * E;
 
-        WI2 = PI / 200.0;
+        WI2 = Math.PI / 200.0;
         WI2 = WI2 * WI2 * E;
 
         X1 = WI2;
