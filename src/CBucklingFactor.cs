@@ -73,7 +73,6 @@ internal class CBucklingFactor
     // X: 中心角度（ラジアン）
     private double PipeSub(double X)
     {
-        double ZPIPE;
         double CX = Math.Cos(X);
         double SX = Math.Sin(X);
         double XHAN;
@@ -125,7 +124,7 @@ internal class CBucklingFactor
     public double PipeCalc()
     {
         int NOX;
-        double FI, HX0, HX1, HX2, HX3 = default, X0, X1, X2 = default, X3;
+        double FI, HX1, HX2, HX3, X0, X1, X2 = default;
         const double EPS1 = 1.0E-10;
         const double EPS2 = 1.0E-09;
         double PS5;
@@ -158,8 +157,6 @@ internal class CBucklingFactor
             }
         }
         if (NOX == -1) NOX = 9;
-        X3 = X2;
-        FI = HX3;
 
         double S1;
         if (NOX > 2)
@@ -185,8 +182,7 @@ internal class CBucklingFactor
     public double NotPipeCalc()
     {
         int NOX;
-        double FI, HX0, HX1, HX2, HX3 = default, X0, X1, X2 = default, X3;
-        double WFI;
+        double HX1, HX2, HX3, X0, X1, X2 = default;
         const double EPS1 = 1.0E-05;
         const double EPS2 = 1.0E-10;
         double WS, WI2;
@@ -221,7 +217,6 @@ internal class CBucklingFactor
         }
 
         WI2 = X2;
-        WFI = HX3;
 
         WS = Si / 2.5;
         double WS2;
